@@ -11,18 +11,18 @@ namespace CommonLib
         public static void rmDirAll(string path, IsolatedStorageFile isf)
         {
 
-            string pattern = path + "\\" + "*";
+            string pattern = path + "/" + "*";
             String[] dirs = isf.GetDirectoryNames(pattern);
             for (int i = 0; i < dirs.Length; i++)
             {
-                // Names come back bare, so "a" plus "b" gives "a\b".
-                string newPath = path + "\\" + dirs[i];
+                // Names come back bare, so "a" plus "b" gives "a/b".
+                string newPath = path + "/" + dirs[i];
                 rmDirAll(newPath, isf);
             }
             String[] files = isf.GetFileNames(pattern);
             for (int i = 0; i < files.Length; i++)
             {
-                string file = path + "\\" + files[i];
+                string file = path + "/" + files[i];
                 isf.DeleteFile(file);
             }
             isf.DeleteDirectory(path);

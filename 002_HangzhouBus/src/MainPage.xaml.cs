@@ -6,7 +6,6 @@ using System.Net;
 using Microsoft.Phone.Tasks;
 using CommonLib;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Threading;
 using Microsoft.Phone.Shell;
 using System.Windows.Media;
@@ -20,7 +19,6 @@ using StationIdx = System.Int32;
 using System.Collections.ObjectModel;
 using HangzhouBus.Tilt;
 using HangzhouBus.LocalInfo;
-using SmartMad.Ads.WindowsPhone7.Model;
 
 
 namespace HangzhouBus

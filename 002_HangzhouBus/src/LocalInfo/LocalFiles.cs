@@ -4,9 +4,8 @@ using System.IO.IsolatedStorage;
 using System.IO;
 using System.Windows;
 using System.Windows.Resources;
-using SourceCtl;
+using HangzhouBus.Common.SourceCtl;
 using CommonLib;
-using CommonLib.LocalChchEntities;
 
 namespace HangzhouBus.LocalInfo
 {
