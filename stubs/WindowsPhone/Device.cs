@@ -195,7 +195,7 @@ namespace WindowsPhone
             }
             if (e is PivotItem p2) text = p2.Header?.ToString();
             if (string.IsNullOrEmpty(name) && string.IsNullOrEmpty(text) && extra == "") return null;
-            return e.GetType().Name + (string.IsNullOrEmpty(name) ? "" : " " + name) + (text == null ? "" : ": " + text) + extra;
+            return e.GetType().Name + (string.IsNullOrEmpty(name) ? "" : " " + name) + (string.IsNullOrEmpty(text) ? "" : ": " + text) + extra;
         }
     }
 }
