@@ -181,9 +181,8 @@ namespace HangzhouBus
             // The first direction is always written, even when its time is "-".
             stb.AppendFormat("{0}-{1} ({2})",lbsli.Station1,lbsli.Station2,lbsli.DtStation1ToStation2);
             stb.AppendLine();
-            // The reverse line depends on LineToStation1 being non-empty, not on the direction '1'
-            // stops found below, so the two checks can disagree.
-            if (lbsli.LineToStation1.Count != 0)
+            // The reverse line is written when the line has direction '1' stops, as listed below.
+            if (Global.allStationlst.Any(station => station.LineId == lbsli.Id && station.Direction == '1'))
             {
                 stb.AppendFormat("{0}-{1} ({2})", lbsli.Station2, lbsli.Station1, lbsli.DtStation2ToStation1);
                 stb.AppendLine();

@@ -425,9 +425,8 @@ namespace HangzhouBus.LocalInfo
                 path = Path.Combine(todayPath, "Lines.txt");
             }
 
-            // Raised for a missing Lines.txt too, though the message names Stations.
             if (!isf.FileExists(path))
-                throw new Exception("找不到Stations所在的文件");
+                throw new Exception("找不到Lines所在的文件");
 
             List<LocalBusLine> lst = new List<LocalBusLine>();
             IsolatedStorageFileStream isfs = isf.OpenFile(path, FileMode.Open);
