@@ -88,7 +88,14 @@ namespace WindowsPhone
             Do(() => target.RaiseKeyDown(k));
         }
 
-        public static void Select(string name, int index) { var list = (Selector)Find(name); Do(() => list.SelectedIndex = index); }
+        public static void Select(string name, int index) { var list = ListOf(name, index); Do(() => list.SelectedIndex = index); }
+
+        static Selector ListOf(string name, int index)
+        {
+            var list = (Selector)Find(name);
+            if (index < 0 || index >= list.Items.Count) throw new ArgumentException(name + " has no item " + index);
+            return list;
+        }
 
         /// <summary>Turns a switch on or off: a toolkit switch or a control that has IsChecked.</summary>
         public static void Check(string name, bool on)
@@ -109,7 +116,7 @@ namespace WindowsPhone
                 Do(() => button.RaiseClick());
                 return;
             }
-            target = target ?? Find(nameOrText);
+            target = index == null ? target ?? Find(nameOrText) : ListOf(nameOrText, index.Value);
             Do(() =>
             {
                 if (index != null) ((Selector)target).SelectedIndex = index.Value;
