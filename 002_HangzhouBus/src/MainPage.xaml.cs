@@ -505,7 +505,7 @@ namespace HangzhouBus
                 ppbUpdate.Visibility = Visibility.Visible;
                 ppbUpdate.IsIndeterminate = true;
             });
-            wc.DownloadStringAsync(new Uri("https://updates.example/HZBusData/newestData.txt"));
+            wc.DownloadStringAsync(new Uri(Global.allConfigs.ContainsKey("UpdateUrl") ? Global.allConfigs["UpdateUrl"] : "https://updates.example/HZBusData/newestData.txt"));
         }
 
         /// <summary>

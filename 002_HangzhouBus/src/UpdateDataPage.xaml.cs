@@ -40,7 +40,7 @@ namespace HangzhouBus
             ppb.IsIndeterminate = true;
             tbStatus.Visibility = Visibility.Visible;
             tbStatus.Text = "正在检查数据更新";
-            w.DownloadStringAsync(new Uri("https://files.example/HZBusData/newestData.txt"));
+            w.DownloadStringAsync(new Uri(Global.allConfigs.ContainsKey("UpdateUrl") ? Global.allConfigs["UpdateUrl"] : "https://files.example/HZBusData/newestData.txt"));
         }
 
         void LoginEvent(object sender, DownloadStringCompletedEventArgs e)
@@ -158,10 +158,8 @@ namespace HangzhouBus
                     // FileMode.Create overwrites an earlier download with the same name.
                     using (IsolatedStorageFileStream fileFlow = new IsolatedStorageFileStream(filePath, FileMode.Create, isf))
                     {
-                        long length = e.Result.Length;
-                        byte[] buffer = new byte[length];
-                        e.Result.Read(buffer, 0, buffer.Length);
-                        fileFlow.Write(buffer, 0, buffer.Length);
+                        // The reply is a network stream: no Length, and one Read may return part of it.
+                        e.Result.CopyTo(fileFlow);
                     }
                     string newPathName;
                     // Unpacks into data/<dirName>. Configs change only after this call returns.

@@ -1,0 +1,96 @@
+using System.IO;
+using CommonLib;
+using HangzhouBus.Common.SourceCtl;
+using HangzhouBus.LocalInfo;
+using Xunit;
+
+namespace HangzhouBus.Tests
+{
+    public class UpdateTests
+    {
+        [Fact]
+        public void TheUpdatePageFindsDownloadsAndUnpacksTheNewerDataUsedAfterARestart()
+        {
+            using (var server = new UpdateServer())
+            {
+                TestPhone.Fresh();
+                TestPhone.Run();
+                LocalData.UpdateConfig("UpdateUrl", server.Url + "/newestData.txt");
+                string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show", "tap btnConfirmDownload", "wait 1", "show", "back");
+                Assert.Contains("tbStatus: 发现新数据:2013040110", screen);
+                Assert.Contains("Button btnConfirmDownload: 下载", screen);
+                Assert.Contains("tbDownloadingExplanation: 更新完毕,请重启程序以应用设置", screen);
+                Assert.EndsWith("[app ended]" + System.Environment.NewLine, screen);
+                using (var isf = TestPhone.Store())
+                {
+                    Assert.True(isf.FileExists("download/2013040110.zip"));
+                    Assert.True(isf.FileExists("data/2013040110/Stations.txt"));
+                }
+                Assert.Equal("1002", Global.allConfigs["DataID"]);
+
+                string restarted = TestPhone.Run("type tbxBusLine B1", "show");
+                Assert.Contains("离线数据版本：2013040110", restarted);
+                Assert.Contains("[0] B1路", restarted);
+            }
+        }
+
+        [Fact]
+        public void TheMainPageChecksOnceAStartOnlyWhenAutoUpdateIsOn()
+        {
+            using (var server = new UpdateServer())
+            {
+                TestPhone.Fresh();
+                TestPhone.Run();
+                LocalData.UpdateConfig("UpdateUrl", server.Url + "/newestData.txt");
+                Assert.DoesNotContain("imgHasNew", TestPhone.Run("wait 0.5", "show"));
+                Assert.Equal(0, server.Requests);
+
+                LocalData.UpdateConfig("IsAutoUpdate", "1");
+                string screen = TestPhone.Run("wait 1", "show", "tap TiltGridSettings", "back", "wait 0.5");
+                Assert.Contains("Image imgHasNew /image/new.png", screen);
+                Assert.Equal(1, server.Requests);
+            }
+        }
+
+        [Fact]
+        public void TheSameDataIdIsUpToDateAndWithoutOneTheServersSetIsOffered()
+        {
+            using (var server = new UpdateServer())
+            {
+                TestPhone.Fresh();
+                TestPhone.Run();
+                LocalData.UpdateConfig("UpdateUrl", server.Url + "/newestData.txt");
+                LocalData.UpdateConfig("DataID", "1002");
+                Assert.Contains("tbStatus: 离线数据已经是最新!", TestPhone.Run("tap TiltGridUpdate", "wait 1", "show"));
+
+                Global.allConfigs.Remove("DataID");
+                LocalData.UpdateConfig("IsAutoUpdate", "0");
+                string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show");
+                Assert.Contains("tbStatus: 发现新数据:2013040110", screen);
+                Assert.Equal("1002", Global.allConfigs["DataID"]);
+            }
+        }
+
+        [Fact]
+        public void AServerErrorIsShownAndABrokenZipIsRefusedWithItsReason()
+        {
+            TestPhone.Fresh();
+            TestPhone.Run();
+            LocalData.UpdateConfig("UpdateUrl", "http://127.0.0.1:9/HZBusData/newestData.txt");
+            string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show");
+            Assert.Contains("[MessageBox] Connection refused", screen);
+            Assert.Contains("tbStatus: 正在检查数据更新", screen);
+
+            using (var isf = TestPhone.Store())
+            {
+                using (var writer = new StreamWriter(isf.CreateFile("broken.zip")))
+                {
+                    writer.Write("not a zip");
+                }
+                string message;
+                Assert.False(ZipCommon.UnZipFile("broken.zip", "data/broken", isf, out message));
+                Assert.False(string.IsNullOrEmpty(message));
+            }
+        }
+    }
+}
