@@ -88,11 +88,11 @@ namespace WindowsPhone
             Do(() => target.RaiseKeyDown(k));
         }
 
-        public static void Select(string name, int index) { var list = ListOf(name, index); Do(() => list.SelectedIndex = index); }
+        public static void Select(string name, int index) { var list = ListOf(Find(name), name, index); Do(() => list.SelectedIndex = index); }
 
-        static Selector ListOf(string name, int index)
+        static Selector ListOf(UIElement element, string name, int index)
         {
-            var list = (Selector)Find(name);
+            var list = (Selector)element;
             if (index < 0 || index >= list.Items.Count) throw new ArgumentException(name + " has no item " + index);
             return list;
         }
@@ -109,17 +109,17 @@ namespace WindowsPhone
         /// index on a list, that item.</summary>
         public static void Tap(string nameOrText, int? index = null)
         {
-            var target = Find(nameOrText, false);
             var button = Page.ApplicationBar?.Buttons.OfType<ApplicationBarIconButton>().FirstOrDefault(b => b.Text == nameOrText);
-            if (target == null && button != null)
+            var target = Find(nameOrText, button == null);
+            if (target == null)
             {
                 Do(() => button.RaiseClick());
                 return;
             }
-            target = index == null ? target ?? Find(nameOrText) : ListOf(nameOrText, index.Value);
+            var list = index == null ? null : ListOf(target, nameOrText, index.Value);
             Do(() =>
             {
-                if (index != null) ((Selector)target).SelectedIndex = index.Value;
+                if (list != null) list.SelectedIndex = index.Value;
                 foreach (var e in target.Route())
                     if (e.parent is Selector list && list.Containers.Contains(e)) list.SelectedIndex = list.Containers.IndexOf(e);
                 target.RaiseTap();

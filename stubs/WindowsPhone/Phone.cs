@@ -87,8 +87,7 @@ namespace Microsoft.Phone.Controls
                 Application.Current.Terminate(null);
                 throw new AppExitException();
             }
-            var entry = journal[journal.Count - 1];
-            journal.RemoveAt(journal.Count - 1);
+            var entry = RemoveBackEntry();
             (Content as PhoneApplicationPage)?.NavigatedFrom(new NavigationEventArgs(entry.Page, entry.Source, NavigationMode.Back));
             Show(entry.Page, entry.Source, NavigationMode.Back);
         }
