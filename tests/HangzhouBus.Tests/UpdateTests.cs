@@ -8,14 +8,20 @@ namespace HangzhouBus.Tests
 {
     public class UpdateTests
     {
+        /// <summary>A fresh phone's first start, then its settings point the update check at url.</summary>
+        static void FirstStartAsking(string url)
+        {
+            TestPhone.Fresh();
+            TestPhone.Run();
+            LocalData.UpdateConfig("UpdateUrl", url);
+        }
+
         [Fact]
         public void TheUpdatePageFindsDownloadsAndUnpacksTheNewerDataUsedAfterARestart()
         {
             using (var server = new UpdateServer())
             {
-                TestPhone.Fresh();
-                TestPhone.Run();
-                LocalData.UpdateConfig("UpdateUrl", server.Url + "/newestData.txt");
+                FirstStartAsking(server.Url + "/newestData.txt");
                 string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show", "tap btnConfirmDownload", "wait 1", "show", "back");
                 Assert.Contains("tbStatus: 发现新数据:2013040110", screen);
                 Assert.Contains("Button btnConfirmDownload: 下载", screen);
@@ -39,9 +45,7 @@ namespace HangzhouBus.Tests
         {
             using (var server = new UpdateServer())
             {
-                TestPhone.Fresh();
-                TestPhone.Run();
-                LocalData.UpdateConfig("UpdateUrl", server.Url + "/newestData.txt");
+                FirstStartAsking(server.Url + "/newestData.txt");
                 Assert.DoesNotContain("imgHasNew", TestPhone.Run("wait 0.5", "show"));
                 Assert.Equal(0, server.Requests);
 
@@ -57,9 +61,7 @@ namespace HangzhouBus.Tests
         {
             using (var server = new UpdateServer())
             {
-                TestPhone.Fresh();
-                TestPhone.Run();
-                LocalData.UpdateConfig("UpdateUrl", server.Url + "/newestData.txt");
+                FirstStartAsking(server.Url + "/newestData.txt");
                 LocalData.UpdateConfig("DataID", "1002");
                 Assert.Contains("tbStatus: 离线数据已经是最新!", TestPhone.Run("tap TiltGridUpdate", "wait 1", "show"));
 
@@ -74,9 +76,7 @@ namespace HangzhouBus.Tests
         [Fact]
         public void AServerErrorIsShownAndABrokenZipIsRefusedWithItsReason()
         {
-            TestPhone.Fresh();
-            TestPhone.Run();
-            LocalData.UpdateConfig("UpdateUrl", "http://127.0.0.1:9/HZBusData/newestData.txt");
+            FirstStartAsking("http://127.0.0.1:9/HZBusData/newestData.txt");
             string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show");
             Assert.Contains("[MessageBox] Connection refused", screen);
             Assert.Contains("tbStatus: 正在检查数据更新", screen);
