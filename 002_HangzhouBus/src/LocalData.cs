@@ -294,9 +294,9 @@ namespace HangzhouBus
                 int tempIndex = 0;
                 for (int i1 = lineStartIndex[lineid1]; i1 <= lineEndIndex[lineid1]; i1++)
                 {
-                    // Reaching the return-direction boundary resets the state, so a change stop
-                    // must come after start in the same direction.
-                    if (i1 == linemiddleEndIndex[lineid1])
+                    // Reaching the first stop of the return direction resets the state, so a
+                    // change stop must come after start in the same direction.
+                    if (i1 == linemiddleEndIndex[lineid1] && lls[i1].OrderNumber == 0)
                     {
                         findStation = false;
                     }

@@ -53,6 +53,7 @@ namespace HangzhouBus.Tests
             Assert.Equal(6, route.StationNumber);
             Assert.Equal(("21路", "武林广场"), (route.RouteDetail[0].Line, route.RouteDetail[0].StationName));
             Assert.Equal("K1路", route.RouteDetail[1].Line);
+            Assert.Contains(LocalData.GetStationTransfer("古荡", "龙翔桥"), r => r.RouteDetail[0].StationName == "凤起路" && r.RouteDetail[1].Line == "1路");
             Assert.Empty(LocalData.GetStationTransfer("火车东站", "古荡"));
             Assert.Empty(LocalData.GetStationTransfer("武林广场", "古荡"));
             Assert.Empty(LocalData.GetStationTransfer("城站", "城站"));
