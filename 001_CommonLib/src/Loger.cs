@@ -31,7 +31,7 @@ namespace CommonLib
         public static void printWithOutPut(bool flag, string tag, string message)
         {
             // Debug.WriteLine only emits in debug builds. Output reads "tag : message".
-            if (isPrintOutPut)
+            if (flag)
             {
                 System.Diagnostics.Debug.WriteLine(tag + " : " + message);
             }
@@ -45,7 +45,7 @@ namespace CommonLib
 
         public static void showMessageBox(bool flag, string message)
         {
-            if (isShowMessageBox)
+            if (flag)
             {
                 // MessageBox.Show must run on the UI thread.
                 MessageBox.Show(message);
@@ -72,6 +72,7 @@ namespace CommonLib
         /// </summary>
         public static void writeWithFile(bool flag, string fileName, string message)
         {
+            if (!flag) return;
             using (var isf = IsolatedStorageFile.GetUserStoreForApplication())
             {
                 if (!isf.FileExists(fileName))

@@ -42,6 +42,7 @@ namespace HangzhouBus.Tests
             TestPhone.Fresh();
             Loger.writeWithFile("one");
             Loger.writeWithFile("two");
+            Loger.writeWithFile(false, "off");
             using (var isf = TestPhone.Store())
             using (var reader = new StreamReader(isf.OpenFile("logs.txt", FileMode.Open)))
             {
@@ -59,6 +60,12 @@ namespace HangzhouBus.Tests
             Trace.Listeners.Remove(listener);
             listener.Flush();
             Assert.Contains("Main : started", output.ToString());
+
+            var screen = new StringWriter();
+            WindowsPhone.Phone.Output = screen;
+            Loger.showMessageBox(false, "off");
+            Loger.showMessageBox("on");
+            Assert.Equal("[MessageBox] on", screen.ToString().Trim());
         }
 
         [Fact]
