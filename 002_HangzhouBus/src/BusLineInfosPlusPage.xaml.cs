@@ -219,12 +219,10 @@ namespace HangzhouBus
                 select station;
             List<LocalLineStation> s2 = new List<LocalLineStation>(selectStationLineLite1);
 
-            // The label is written even when s1 is empty, which leaves a label with no stops after
-            // it.
-            stb.AppendFormat("{0}-{1}: ", lbsli.Station1, lbsli.Station2);
             int j = 0;
             if (s1.Count != 0)
             {
+                stb.AppendFormat("{0}-{1}: ", lbsli.Station1, lbsli.Station2);
                 foreach (var item in s1)
                 {
                     if (j == 0)

@@ -162,7 +162,8 @@ namespace HangzhouBus
                 }
             }
             if (!findStationEnd) return 0;
-            return busCount;
+            // busCount counted station1 itself; the stops ridden are one fewer.
+            return busCount - 1;
         }
 
         /// <summary>
@@ -194,19 +195,18 @@ namespace HangzhouBus
             int i;
             for (i = 0; i < lls.Count; i++)
             {
-                // On each change of line the previous line's end (i - 1) is stored. lineStartIndex
-                // and linemiddleEndIndex are indexed by LineId, but at this point they are written
-                // at LineId - 1, which relies on Ids being consecutive.
+                // On each change of line the previous line's end (i - 1) is stored under the
+                // previous line's Id.
                 if (currentlineId != lls[i].LineId)
                 {
-                    currentlineId = lls[i].LineId;
                     beFindMiddle = false;
 
-                    if (linemiddleEndIndex[lls[i].LineId - 1] == 0)
+                    if (linemiddleEndIndex[currentlineId] == 0)
                     {
-                        linemiddleEndIndex[lls[i].LineId - 1] = i - 1;
+                        linemiddleEndIndex[currentlineId] = i - 1;
                     }
-                    lineEndIndex[lls[i].LineId - 1] = i - 1;
+                    lineEndIndex[currentlineId] = i - 1;
+                    currentlineId = lls[i].LineId;
                 }
                 // OrderNumber 0 marks the first stop of a direction: the first one sets the line
                 // start and the second marks where the return direction begins.

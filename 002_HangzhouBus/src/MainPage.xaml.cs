@@ -474,7 +474,7 @@ namespace HangzhouBus
                     NavigationService.RemoveBackEntry();
                 }
                 NavigationService.GoBack();
-                
+                return;
             }
             tbVersion.Text = "离线数据版本：" + Global.allConfigs["DestDataVer"];
             
@@ -535,20 +535,10 @@ namespace HangzhouBus
                     paras.Add(pair[0], pair[1]);
                 }
                 
-                // The part of fileName before the first dot is kept as the data creation time.
-                var fileNameParts = paras["fileName"].Split('.');
-                
-                // With no stored DataID the server's ID is recorded in memory and an update is
-                // always reported; afterwards any difference in ID counts as an update, whether it
-                // is newer or older.
+                // With no stored DataID an update is always reported; otherwise any difference in
+                // ID counts as an update, whether it is newer or older.
                 if (!Global.allConfigs.ContainsKey("DataID"))
                 {
-                    Global.allConfigs.Add("DataID", paras["fileID"]);
-                    if (!Global.allConfigs.ContainsKey("DataCreateTime"))
-                    {
-                        Global.allConfigs.Add("DataCreateTime", fileNameParts[0]);
-                    }
-
                     isHasUpdate = true;
                 }
                 else
@@ -561,7 +551,14 @@ namespace HangzhouBus
                 
                 
             }
-            // On a download error isHasUpdate stays false and none of these calls run.
+            else
+            {
+                Dispatcher.BeginInvoke(() =>
+                {
+                    ppbUpdate.IsIndeterminate = false;
+                    ppbUpdate.Visibility = Visibility.Collapsed;
+                });
+            }
             if (isHasUpdate)
             {
                 Dispatcher.BeginInvoke(() =>

@@ -66,15 +66,10 @@ namespace HangzhouBus
                 }
                 // The text before the first dot names the data folder, e.g. "abc.zip" gives "abc".
                 string[] fileNameParts = infoDir["fileName"].Split('.');
-                // With no stored DataID, whatever package the server lists is offered.
+                // With no stored DataID, whatever package the server lists is offered; the ID is
+                // recorded only once its data is downloaded.
                 if (!Global.allConfigs.ContainsKey("DataID"))
                 {
-                    Global.allConfigs.Add("DataID", infoDir["fileID"]);
-                    if (!Global.allConfigs.ContainsKey("DataCreateTime"))
-                    {
-                        Global.allConfigs.Add("DataCreateTime", fileNameParts[0]);
-                    }
-
                     tbStatus.Text = String.Format("发现新数据:{0}",fileNameParts[0]);
                     btnConfirmDownload.Visibility = Visibility.Visible;
                     // Trailing k, b and m letters are trimmed before parsing, e.g. "1234kb" gives
@@ -188,6 +183,11 @@ namespace HangzhouBus
 
                 }
 
+            }
+            else
+            {
+                MessageBox.Show((e.Error.Message).ToString());
+                btnConfirmDownload.IsEnabled = true;
             }
         }
 

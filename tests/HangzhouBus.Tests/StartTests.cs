@@ -15,6 +15,7 @@ namespace HangzhouBus.Tests
                 Assert.True(isf.FileExists("data/2013030514/Stations.txt"));
                 Assert.False(isf.FileExists("data/2013030514.zip"));
                 Assert.Equal("1001", Global.allConfigs["DataID"]);
+                Assert.Equal("2013030514", LocalFiles.GetNewestFolderName(isf));
                 // A key of this phone's own: an unpack anew would lose it.
                 Global.allConfigs["BackWarning"] = "0";
                 LocalFiles.SerializeNewFile(isf, Global.allConfigs, "Configs", true, "data");

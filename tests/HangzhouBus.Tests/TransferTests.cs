@@ -14,7 +14,7 @@ namespace HangzhouBus.Tests
             string screen = TestPhone.Run("tap tbkStart", "type tbSSInput 武林", "select lbxss 0",
                 "tap tbkEnd", "type tbSSInput 龙翔", "key tbSSInput Enter", "tap btnSSSearch", "show");
             string page = screen.Substring(screen.IndexOf("page: /StationChangePage.xaml"));
-            Assert.Equal(new[] { "武林广场-->龙翔桥", "2", "|-K1路->|", "武林广场-->龙翔桥", "3", "|-1路->|" }, Texts(page));
+            Assert.Equal(new[] { "武林广场-->龙翔桥", "1", "|-K1路->|", "武林广场-->龙翔桥", "2", "|-1路->|" }, Texts(page));
             using (var isf = TestPhone.Store())
             {
                 var ride = Assert.Single(LocalFiles.ReadSpecifiedHistoryFromFile<HistoryEntities.RideHistory>(isf));
@@ -40,8 +40,11 @@ namespace HangzhouBus.Tests
             TestPhone.Fresh();
             TestPhone.Run();
             var direct = LocalData.GetStationTransfer("武林广场", "龙翔桥");
-            Assert.Equal(new[] { "K1路:2", "1路:3" }, direct.ConvertAll(r => r.RouteDetail[0].Line + ":" + r.StationNumber));
+            Assert.Equal(new[] { "K1路:1", "1路:2" }, direct.ConvertAll(r => r.RouteDetail[0].Line + ":" + r.StationNumber));
             Assert.All(direct, r => Assert.Single(r.RouteDetail));
+            // Data that skips a line number: line 1 keeps its own rows.
+            Global.allStationlst.RemoveAll(s => s.LineId == 2);
+            Assert.Equal(2, Assert.Single(LocalData.GetStationTransfer("城站", "龙翔桥")).StationNumber);
         }
 
         [Fact]

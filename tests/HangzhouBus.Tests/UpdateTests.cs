@@ -66,10 +66,11 @@ namespace HangzhouBus.Tests
                 Assert.Contains("tbStatus: 离线数据已经是最新!", TestPhone.Run("tap TiltGridUpdate", "wait 1", "show"));
 
                 Global.allConfigs.Remove("DataID");
-                LocalData.UpdateConfig("IsAutoUpdate", "0");
-                string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show");
-                Assert.Contains("tbStatus: 发现新数据:2013040110", screen);
-                Assert.Equal("1002", Global.allConfigs["DataID"]);
+                LocalData.UpdateConfig("IsAutoUpdate", "1");
+                // The main page's check and a first visit offer the set without recording its ID.
+                string screen = TestPhone.Run("wait 1", "tap TiltGridUpdate", "wait 1", "back", "tap TiltGridUpdate", "wait 1", "show");
+                Assert.Contains("tbStatus: 发现新数据:2013040110", screen.Substring(screen.LastIndexOf("page:")));
+                Assert.False(Global.allConfigs.ContainsKey("DataID"));
             }
         }
 
@@ -80,6 +81,8 @@ namespace HangzhouBus.Tests
             string screen = TestPhone.Run("tap TiltGridUpdate", "wait 1", "show");
             Assert.Contains("[MessageBox] Connection refused", screen);
             Assert.Contains("tbStatus: 正在检查数据更新", screen);
+            LocalData.UpdateConfig("IsAutoUpdate", "1");
+            Assert.DoesNotContain("ppbUpdate", TestPhone.Run("wait 1", "show"));
 
             using (var isf = TestPhone.Store())
             {
@@ -91,6 +94,25 @@ namespace HangzhouBus.Tests
                 Assert.False(ZipCommon.UnZipFile("broken.zip", "data/broken", isf, out message));
                 Assert.False(string.IsNullOrEmpty(message));
             }
+
+            // The server goes away between the check and the download.
+            var output = new StringWriter();
+            using (var server = new UpdateServer())
+            {
+                FirstStartAsking(server.Url + "/newestData.txt");
+                var host = new PhoneHost.Host(output);
+                host.Start();
+                host.Execute("tap TiltGridUpdate");
+                host.Execute("wait 1");
+                server.Dispose();
+                host.Execute("tap btnConfirmDownload");
+                host.Execute("wait 1");
+                host.Execute("show");
+                host.Close();
+            }
+            Assert.Contains("[MessageBox] Connection refused", output.ToString());
+            Assert.Contains("Button btnConfirmDownload: 下载" + System.Environment.NewLine, output.ToString());
+            Assert.Equal("1001", Global.allConfigs["DataID"]);
         }
     }
 }

@@ -30,9 +30,7 @@ namespace HangzhouBus.LocalInfo
                 using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("HZBus.db", System.IO.FileMode.Create))
                 {
                     byte[] datas = new byte[source.Length];
-                    // A single Read is trusted to fill the buffer; the whole buffer is written
-                    // whatever count j holds.
-                    int j = source.Read(datas, 0, datas.Length);
+                    source.ReadExactly(datas, 0, datas.Length);
                     fs.Write(datas, 0, datas.Length);
                 }
                 sri = Application.GetResourceStream(new Uri("/HangzhouBus;component/IsfDtata/version.txt", UriKind.Relative));
@@ -40,7 +38,7 @@ namespace HangzhouBus.LocalInfo
                 using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("version.txt", FileMode.Create))
                 {
                     byte[] datas = new byte[source.Length];
-                    int j = source.Read(datas, 0, datas.Length);
+                    source.ReadExactly(datas, 0, datas.Length);
                     fs.Write(datas, 0, datas.Length);
                 }
 
@@ -66,7 +64,7 @@ namespace HangzhouBus.LocalInfo
                     using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("HZBus.db", System.IO.FileMode.Create))
                     {
                         byte[] datas = new byte[source.Length];
-                        int j = source.Read(datas, 0, datas.Length);
+                        source.ReadExactly(datas, 0, datas.Length);
                         fs.Write(datas, 0, datas.Length);
                     }
                     sri = Application.GetResourceStream(new Uri("/HangzhouBus;component/IsfDtata/version.txt", UriKind.Relative));
@@ -74,7 +72,7 @@ namespace HangzhouBus.LocalInfo
                     using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("version.txt", FileMode.Create))
                     {
                         byte[] datas = new byte[source.Length];
-                        int j = source.Read(datas, 0, datas.Length);
+                        source.ReadExactly(datas, 0, datas.Length);
                         fs.Write(datas, 0, datas.Length);
                     }
                 }
@@ -107,7 +105,7 @@ namespace HangzhouBus.LocalInfo
                         using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("version.txt", FileMode.Create))
                         {
                             byte[] datas = new byte[source.Length];
-                            int j = source.Read(datas, 0, datas.Length);
+                            source.ReadExactly(datas, 0, datas.Length);
                             fs.Write(datas, 0, datas.Length);
                         }
 
@@ -116,7 +114,7 @@ namespace HangzhouBus.LocalInfo
                         using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("HZBus.db", System.IO.FileMode.Create))
                         {
                             byte[] datas = new byte[source.Length];
-                            int j = source.Read(datas, 0, datas.Length);
+                            source.ReadExactly(datas, 0, datas.Length);
                             fs.Write(datas, 0, datas.Length);
                         }
 
@@ -200,7 +198,7 @@ namespace HangzhouBus.LocalInfo
             using (FileStream fs = IsolatedStorageFile.GetUserStoreForApplication().OpenFile(Path.Combine(dir, fileName), System.IO.FileMode.Create))
             {
                 byte[] datas = new byte[source.Length];
-                int j = source.Read(datas, 0, datas.Length);
+                source.ReadExactly(datas, 0, datas.Length);
                 fs.Write(datas, 0, datas.Length);
             }
         }
@@ -282,7 +280,7 @@ namespace HangzhouBus.LocalInfo
         public static string GetNewestFolderName(IsolatedStorageFile isf)
         {
             DataFolderCheck(isf);
-            string[] dirs = isf.GetDirectoryNames("data");
+            string[] dirs = isf.GetDirectoryNames(Path.Combine("data", "*"));
 
             // Throws when data has no subfolder, since there is no newest folder to return.
             if (dirs.Length == 0)
