@@ -514,12 +514,13 @@ namespace HangzhouBus
         void CheckUpdateEvent(Object sender, DownloadStringCompletedEventArgs e)
         {
             bool isHasUpdate = false;
+            // Every reply, an error too, ends the check's progress bar.
+            Dispatcher.BeginInvoke(() =>
+            {
+                ppbUpdate.Visibility = Visibility.Collapsed;
+            });
             if (e.Error == null)
             {
-                Dispatcher.BeginInvoke(() =>
-                {
-                    ppbUpdate.Visibility = Visibility.Collapsed;
-                });
                 string res = e.Result;
                 Dictionary<string, string> paras = new Dictionary<string,string>();
                 
@@ -550,14 +551,6 @@ namespace HangzhouBus
                 }
                 
                 
-            }
-            else
-            {
-                Dispatcher.BeginInvoke(() =>
-                {
-                    ppbUpdate.IsIndeterminate = false;
-                    ppbUpdate.Visibility = Visibility.Collapsed;
-                });
             }
             if (isHasUpdate)
             {
