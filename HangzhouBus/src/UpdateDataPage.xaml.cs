@@ -35,7 +35,7 @@ namespace HangzhouBus
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
             WebClient w = new WebClient();
-            w.DownloadStringCompleted += new DownloadStringCompletedEventHandler(LoginEvent); ;
+            w.DownloadStringCompleted += new DownloadStringCompletedEventHandler(CheckUpdateEvent);
             ppb.Visibility = Visibility.Visible;
             ppb.IsIndeterminate = true;
             tbStatus.Visibility = Visibility.Visible;
@@ -43,13 +43,13 @@ namespace HangzhouBus
             w.DownloadStringAsync(new Uri(Global.allConfigs.ContainsKey("UpdateUrl") ? Global.allConfigs["UpdateUrl"] : "https://files.example/HZBusData/newestData.txt"));
         }
 
-        void LoginEvent(object sender, DownloadStringCompletedEventArgs e)
+        void CheckUpdateEvent(object sender, DownloadStringCompletedEventArgs e)
         {
             if (e.Error == null)
             {
                 ppb.Visibility = Visibility.Collapsed;
                 string originString = e.Result;
-                Dictionary<string, string> infoDir = new Dictionary<string, string>();
+                Dictionary<string, string> infoDict = new Dictionary<string, string>();
                 // Only Environment.NewLine separates lines. Each line is a tab-separated key/value
                 // pair, and lines with fewer than two fields are skipped.
                 string[] eachLine = originString.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
@@ -62,10 +62,10 @@ namespace HangzhouBus
                     }
                     // A repeated key throws ArgumentException. Any missing key read below throws
                     // KeyNotFoundException.
-                    infoDir.Add(element[0], element[1]);
+                    infoDict.Add(element[0], element[1]);
                 }
                 // The text before the first dot names the data folder, e.g. "abc.zip" gives "abc".
-                string[] fileNameParts = infoDir["fileName"].Split('.');
+                string[] fileNameParts = infoDict["fileName"].Split('.');
                 // With no stored DataID, whatever package the server lists is offered; the ID is
                 // recorded only once its data is downloaded.
                 if (!Global.allConfigs.ContainsKey("DataID"))
@@ -74,37 +74,37 @@ namespace HangzhouBus
                     btnConfirmDownload.Visibility = Visibility.Visible;
                     // Trailing k, b and m letters are trimmed before parsing, e.g. "1234kb" gives
                     // 1234, shown as kb.
-                    sum = Int32.Parse(infoDir["size"].TrimEnd(new char[] { 'k', 'b','m' }));
-                    this.fileName = infoDir["fileName"];
-                    this.address = infoDir["address"];
+                    sum = Int32.Parse(infoDict["size"].TrimEnd(new char[] { 'k', 'b','m' }));
+                    this.fileName = infoDict["fileName"];
+                    this.address = infoDict["address"];
                     this.dirName = fileNameParts[0];
-                    dataID = infoDir["fileID"];
-                    this.createTime = infoDir["createTime"];
+                    dataID = infoDict["fileID"];
+                    this.createTime = infoDict["createTime"];
                 }
                 else
                 {
                     // Ordinal string compare: any difference in fileID counts as newer data.
-                    if (Global.allConfigs["DataID"] != infoDir["fileID"])
+                    if (Global.allConfigs["DataID"] != infoDict["fileID"])
                     {
                         tbStatus.Text = String.Format("发现新数据:{0}", fileNameParts[0]);
                         btnConfirmDownload.Visibility = Visibility.Visible;
-                        sum = Int32.Parse(infoDir["size"].TrimEnd(new char[] { 'k', 'b', 'm' }));
-                        this.fileName = infoDir["fileName"];
-                        this.address = infoDir["address"];
+                        sum = Int32.Parse(infoDict["size"].TrimEnd(new char[] { 'k', 'b', 'm' }));
+                        this.fileName = infoDict["fileName"];
+                        this.address = infoDict["address"];
                         this.dirName = fileNameParts[0];
-                        dataID = infoDir["fileID"];
-                        this.createTime = infoDir["createTime"];
+                        dataID = infoDict["fileID"];
+                        this.createTime = infoDict["createTime"];
                     }
                     else
                     {
-                        tbStatus.Text = String.Format("离线数据已经是最新!");
+                        tbStatus.Text = "离线数据已经是最新!";
                     }
                 }
 
             }
             else
             {
-                MessageBox.Show((e.Error.Message).ToString());
+                MessageBox.Show(e.Error.Message);
             }
         }
 
@@ -113,12 +113,12 @@ namespace HangzhouBus
             this.spDownloading.Visibility = Visibility.Visible;
             btnConfirmDownload.IsEnabled = false;
             WebClient w = new WebClient();
-            w.DownloadProgressChanged += new DownloadProgressChangedEventHandler(StartUpdate);
+            w.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadingProgressChanged);
             w.OpenReadCompleted += new OpenReadCompletedEventHandler(DownloadingComplete);
             w.OpenReadAsync(new Uri(this.address));
         }
 
-        void StartUpdate(object sender, DownloadProgressChangedEventArgs e)
+        void DownloadingProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
 
             if (e.ProgressPercentage != 100)
@@ -156,9 +156,9 @@ namespace HangzhouBus
                         // The reply is a network stream: no Length, and one Read may return part of it.
                         e.Result.CopyTo(fileFlow);
                     }
-                    string newPathName;
+                    string errorMessage;
                     // Unpacks into data/<dirName>. Configs change only after this call returns.
-                    Common.SourceCtl.ZipCommon.UnZipFile(filePath, Path.Combine("data", dirName), isf, out newPathName);
+                    Common.SourceCtl.ZipCommon.UnZipFile(filePath, Path.Combine("data", dirName), isf, out errorMessage);
                     Global.allConfigs["DataID"] = dataID;
                     Global.allConfigs["DataCreateTime"] = createTime;
                     if (!Global.allConfigs.ContainsKey("DestDataVer"))
@@ -186,7 +186,7 @@ namespace HangzhouBus
             }
             else
             {
-                MessageBox.Show((e.Error.Message).ToString());
+                MessageBox.Show(e.Error.Message);
                 btnConfirmDownload.IsEnabled = true;
             }
         }
