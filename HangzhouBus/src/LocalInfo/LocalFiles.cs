@@ -45,19 +45,19 @@ namespace HangzhouBus.LocalInfo
             }
             else//当设备上已有数据时，判断数据库版本
             {
-                bool isDBNameExist = false;
+                bool isVersionFileExist = false;
 
-                foreach (string an in fileNames)
+                foreach (string fileName in fileNames)
                 {
-                    if (an == "version.txt")
+                    if (fileName == "version.txt")
                     {
-                        isDBNameExist = true;
+                        isVersionFileExist = true;
                         break;
                     }
 
                 }
 
-                if (!isDBNameExist)
+                if (!isVersionFileExist)
                 {
                     StreamResourceInfo sri = Application.GetResourceStream(new Uri("/HangzhouBus;component/IsfDtata/HZBus.db", UriKind.Relative));
                     using (Stream source = sri.Stream)
@@ -139,7 +139,7 @@ namespace HangzhouBus.LocalInfo
             string createTime;
             // Reads the data folder name, id and creation time from the packaged newestData.txt
             // before anything is unpacked.
-            string dataResoueceName = GetResourceName(isf, out dataId, out createTime);
+            string dataResourceName = GetResourceName(isf, out dataId, out createTime);
             string todayPath = Path.Combine("data", "*");
 
             string[] currentRootPath = isf.GetDirectoryNames(todayPath);
@@ -148,25 +148,25 @@ namespace HangzhouBus.LocalInfo
             if (currentRootPath.Length == 0)//没有最新数据
             {
                 //建目录
-                string destPath = Path.Combine("data", dataResoueceName);
-                string destZipPath = Path.Combine("data", dataResoueceName + ".zip");
+                string destPath = Path.Combine("data", dataResourceName);
+                string destZipPath = Path.Combine("data", dataResourceName + ".zip");
                 DataFolderCheck(isf, destPath);
 
                 // Configs.txt must reach data before the load below, because that load reads
                 // data/Configs.txt directly.
                 WriteResourceFileToIsolatedStorage("data", "Configs.txt");
-                WriteResourceFileToIsolatedStorage("data", dataResoueceName + ".zip");
+                WriteResourceFileToIsolatedStorage("data", dataResourceName + ".zip");
 
                 string errorMessage;
                 // The unzip result and error message are not checked; the configs are loaded and
                 // saved either way.
-                bool result = ZipCommon.UnZipFile(destZipPath, destPath, isf, out errorMessage);
+                ZipCommon.UnZipFile(destZipPath, destPath, isf, out errorMessage);
 
                 Global.allConfigs = DeserializeSpecificFile<SerializableDictionary<string, string>>(isf, "Configs", "data", true);
                 //添加Key：DataCreateTime、DataID、DestDataVer
                 InitConfigs("DataCreateTime", createTime);
                 InitConfigs("DataID", dataId);
-                InitConfigs("DestDataVer", dataResoueceName);
+                InitConfigs("DestDataVer", dataResourceName);
                 //存入配置
                 SerializeNewFile(isf, Global.allConfigs, "Configs", true, "data");
 
@@ -210,7 +210,7 @@ namespace HangzhouBus.LocalInfo
         /// </summary>
         static string GetResourceName(IsolatedStorageFile isf, out string fileID, out string createTime)
         {
-            Dictionary<string, string> ress = new Dictionary<string, string>();
+            Dictionary<string, string> dataInfo = new Dictionary<string, string>();
             StreamResourceInfo sri = Application.GetResourceStream(new Uri("/HangzhouBus;component/IsfDtata/newestData.txt", UriKind.Relative));
             using (Stream source = sri.Stream)
             using (StreamReader reader = new StreamReader(source))
@@ -218,16 +218,16 @@ namespace HangzhouBus.LocalInfo
                 while (!reader.EndOfStream)
                 {
                     string line = reader.ReadLine();
-                    string[] res = line.Split('\t');
-                    ress.Add(res[0], res[1]);
+                    string[] pair = line.Split('\t');
+                    dataInfo.Add(pair[0], pair[1]);
                 }
             }
 
-            fileID = ress["fileID"];
-            createTime = ress["createTime"];
+            fileID = dataInfo["fileID"];
+            createTime = dataInfo["createTime"];
 
-            string[] fines = ress["fileName"].Split('.');
-            return fines[0];
+            string[] fileNameParts = dataInfo["fileName"].Split('.');
+            return fileNameParts[0];
         }
 
         /// <summary>
@@ -393,10 +393,10 @@ namespace HangzhouBus.LocalInfo
                     // Each line needs four tab-separated fields: integer, name, integer and a
                     // one-character text whose first character is the direction; an empty fourth
                     // field throws.
-                    string[] lines = line.Split('\t');
+                    string[] fields = line.Split('\t');
 
-                    LocalLineStation streamPade = new LocalLineStation(int.Parse(lines[0]), lines[1], int.Parse(lines[2]), lines[3][0]);
-                    lst.Add(streamPade);
+                    LocalLineStation station = new LocalLineStation(int.Parse(fields[0]), fields[1], int.Parse(fields[2]), fields[3][0]);
+                    lst.Add(station);
                 }
             }
             return lst;
@@ -435,17 +435,17 @@ namespace HangzhouBus.LocalInfo
                     string line = reader.ReadLine();
                     // Fields are split on "|||"; a line needs at least eleven, and fields 0, 6 and
                     // 7 must parse as numbers or the read stops with an exception.
-                    string[] lines = line.Split(new string[] { "|||" }, StringSplitOptions.None);
+                    string[] fields = line.Split(new string[] { "|||" }, StringSplitOptions.None);
 
                     // Fields 4 and 5 go to the constructor that swaps them, so field 4 ends up in
                     // DtStation2ToStation1.
-                    LocalBusLine busline = new LocalBusLine(int.Parse(lines[0]),
-                        lines[1],
-                        lines[2], lines[3],
-                        lines[4], lines[5],
-                        decimal.Parse(lines[6]), decimal.Parse(lines[7]),
-                        lines[8], lines[9],
-                        lines[10]);
+                    LocalBusLine busline = new LocalBusLine(int.Parse(fields[0]),
+                        fields[1],
+                        fields[2], fields[3],
+                        fields[4], fields[5],
+                        decimal.Parse(fields[6]), decimal.Parse(fields[7]),
+                        fields[8], fields[9],
+                        fields[10]);
 
 
                     lst.Add(busline);
@@ -561,48 +561,48 @@ namespace HangzhouBus.LocalInfo
                     string line = reader.ReadLine();
                     if (line.Trim() == "")
                     continue;
-                    string[] lines = line.Split('\t');
-                    T LineHis = default(T);
+                    string[] fields = line.Split('\t');
+                    T history = default(T);
 
                     switch (typeof(T).ToString())
                     {
                         case "HangzhouBus.LocalInfo.HistoryEntities+LineHistory":
                             HistoryEntities.LineHistory lh = new HistoryEntities.LineHistory();
-                            lh.BusName = lines[0];
+                            lh.BusName = fields[0];
                             // LastSearchTime is written with the default ToString and read back
                             // with Convert.ToDateTime, so both rely on the same culture settings.
-                            lh.LastSearchTime = Convert.ToDateTime(lines[1]);
+                            lh.LastSearchTime = Convert.ToDateTime(fields[1]);
                             // Lines without a count field read back with SearchCount 0.
-                            if (lines.Length < 3)
+                            if (fields.Length < 3)
                                 lh.SearchCount = 0;
                             else
-                                lh.SearchCount = int.Parse(lines[2]);
-                            LineHis = lh as T; break;
+                                lh.SearchCount = int.Parse(fields[2]);
+                            history = lh as T; break;
 
                         case "HangzhouBus.LocalInfo.HistoryEntities+StationHistory":
                             HistoryEntities.StationHistory sh = new HistoryEntities.StationHistory();
-                            sh.StationName = lines[0];
-                            sh.LastSearchTime = Convert.ToDateTime(lines[1]);
-                            if (lines.Length < 3)
+                            sh.StationName = fields[0];
+                            sh.LastSearchTime = Convert.ToDateTime(fields[1]);
+                            if (fields.Length < 3)
                                 sh.SearchCount = 0;
                             else
-                                sh.SearchCount = int.Parse(lines[2]);
-                            LineHis = sh as T; break;
+                                sh.SearchCount = int.Parse(fields[2]);
+                            history = sh as T; break;
                         case "HangzhouBus.LocalInfo.HistoryEntities+RideHistory":
                             HistoryEntities.RideHistory rh = new HistoryEntities.RideHistory();
-                            rh.StationStartName = lines[0];
-                            rh.StationEndName = lines[1];
-                            rh.LastSearchTime = Convert.ToDateTime(lines[2]);
-                            if (lines.Length < 4)
+                            rh.StationStartName = fields[0];
+                            rh.StationEndName = fields[1];
+                            rh.LastSearchTime = Convert.ToDateTime(fields[2]);
+                            if (fields.Length < 4)
                                 rh.SearchCount = 0;
                             else
-                                rh.SearchCount = int.Parse(lines[3]);
-                            LineHis = rh as T; break;
+                                rh.SearchCount = int.Parse(fields[3]);
+                            history = rh as T; break;
                         default:
                             throw new Exception("无法找到历史查询类型" + typeof(T).ToString());
                     }
 
-                    hislst.Add(LineHis);
+                    hislst.Add(history);
                 }
 
             }
