@@ -65,19 +65,18 @@ namespace HangzhouBus
                 select station;
 
             //计算出每个线路的站点序列
-            List<LocalLineStation> ge = new List<LocalLineStation>(allStationLineLites);
-            IOrderedEnumerable<LocalLineStation> selectStationLineLite2;
+            List<LocalLineStation> lineStations = new List<LocalLineStation>(allStationLineLites);
             // Direction '2' goes in s1 and is shown as Station1-Station2, and direction '1' goes
             // in s2 as the reverse. The same mapping is used in btnMsg_Click.
-            var ybtc = from station in ge
-                       where station.Direction == '2'
-                       orderby station.OrderNumber
-                       select station;
-            selectStationLineLite2 = ybtc;
+            IOrderedEnumerable<LocalLineStation> selectStationLineLite2 =
+                from station in lineStations
+                where station.Direction == '2'
+                orderby station.OrderNumber
+                select station;
             List<LocalLineStation> s1 = new List<LocalLineStation>(selectStationLineLite2);
 
             IOrderedEnumerable<LocalLineStation> selectStationLineLite1 =
-                from station in ge
+                from station in lineStations
                 where station.Direction == '1'
                 orderby station.OrderNumber
                 select station;
@@ -169,31 +168,31 @@ namespace HangzhouBus
         /// </summary>
         private void btnMsg_Click(object sender, EventArgs e)
         {
-            Microsoft.Phone.Tasks.SmsComposeTask c = new Microsoft.Phone.Tasks.SmsComposeTask();
+            Microsoft.Phone.Tasks.SmsComposeTask smsTask = new Microsoft.Phone.Tasks.SmsComposeTask();
 
 
             StringBuilder stb = new StringBuilder(1024);
-            LocalBusLine lbsli = curLineLst[0];
-            stb.AppendFormat("线路:{0}", lbsli.BusName);
+            LocalBusLine busLine = curLineLst[0];
+            stb.AppendFormat("线路:{0}", busLine.BusName);
             stb.AppendLine();
             stb.Append("起点与终点:");
             stb.AppendLine();
             // The first direction is always written, even when its time is "-".
-            stb.AppendFormat("{0}-{1} ({2})",lbsli.Station1,lbsli.Station2,lbsli.DtStation1ToStation2);
+            stb.AppendFormat("{0}-{1} ({2})",busLine.Station1,busLine.Station2,busLine.DtStation1ToStation2);
             stb.AppendLine();
             // The reverse line is written when the line has direction '1' stops, as listed below.
-            if (Global.allStationlst.Any(station => station.LineId == lbsli.Id && station.Direction == '1'))
+            if (Global.allStationlst.Any(station => station.LineId == busLine.Id && station.Direction == '1'))
             {
-                stb.AppendFormat("{0}-{1} ({2})", lbsli.Station2, lbsli.Station1, lbsli.DtStation2ToStation1);
+                stb.AppendFormat("{0}-{1} ({2})", busLine.Station2, busLine.Station1, busLine.DtStation2ToStation1);
                 stb.AppendLine();
             }
-            stb.AppendFormat("非空调车价格(￥):{0}", lbsli.NoAirPrice == 0 ? "-" : lbsli.NoAirPrice.ToString("F2"));
+            stb.AppendFormat("非空调车价格(￥):{0}", busLine.NoAirPrice == 0 ? "-" : busLine.NoAirPrice.ToString("F2"));
             stb.AppendLine();
-            stb.AppendFormat("空调车价格(￥):{0}", lbsli.AirPrice == 0 ? lbsli.SpecialPrice : lbsli.AirPrice.ToString("F2"));
+            stb.AppendFormat("空调车价格(￥):{0}", busLine.AirPrice == 0 ? busLine.SpecialPrice : busLine.AirPrice.ToString("F2"));
             stb.AppendLine();
-            stb.AppendFormat("公交卡类型:{0}",lbsli.Cards);
+            stb.AppendFormat("公交卡类型:{0}",busLine.Cards);
             stb.AppendLine();
-            stb.AppendFormat("服务时间:{0}",lbsli.ServiceTime);
+            stb.AppendFormat("服务时间:{0}",busLine.ServiceTime);
             stb.AppendLine();
 
             IOrderedEnumerable<LocalLineStation> allStationLineLites =
@@ -203,17 +202,16 @@ namespace HangzhouBus
             select station;
 
             //计算出每个线路的站点序列
-            List<LocalLineStation> ge = new List<LocalLineStation>(allStationLineLites);
-            IOrderedEnumerable<LocalLineStation> selectStationLineLite2;
-            var ybtc = from station in ge
-                       where station.Direction == '2'
-                       orderby station.OrderNumber
-                       select station;
-            selectStationLineLite2 = ybtc;
+            List<LocalLineStation> lineStations = new List<LocalLineStation>(allStationLineLites);
+            IOrderedEnumerable<LocalLineStation> selectStationLineLite2 =
+                from station in lineStations
+                where station.Direction == '2'
+                orderby station.OrderNumber
+                select station;
             List<LocalLineStation> s1 = new List<LocalLineStation>(selectStationLineLite2);
 
             IOrderedEnumerable<LocalLineStation> selectStationLineLite1 =
-                from station in ge
+                from station in lineStations
                 where station.Direction == '1'
                 orderby station.OrderNumber
                 select station;
@@ -222,7 +220,7 @@ namespace HangzhouBus
             int j = 0;
             if (s1.Count != 0)
             {
-                stb.AppendFormat("{0}-{1}: ", lbsli.Station1, lbsli.Station2);
+                stb.AppendFormat("{0}-{1}: ", busLine.Station1, busLine.Station2);
                 foreach (var item in s1)
                 {
                     if (j == 0)
@@ -241,7 +239,7 @@ namespace HangzhouBus
             {
                 j = 0;
                 // There is no line break after this last list.
-                stb.AppendFormat("{0}-{1}: ", lbsli.Station2, lbsli.Station1);
+                stb.AppendFormat("{0}-{1}: ", busLine.Station2, busLine.Station1);
                 foreach (var item in s2)
                 {
                     if (j == 0)
@@ -254,8 +252,8 @@ namespace HangzhouBus
                 }
             }
 
-            c.Body = stb.ToString();
-            c.Show();
+            smsTask.Body = stb.ToString();
+            smsTask.Show();
         }
 
         private void TextBlock_Tap(object sender, GestureEventArgs e)
