@@ -127,9 +127,9 @@ namespace HangzhouBus
                                  where y.idx == 0
                                  || (y.idx > 0 && (y.lbl.BusName[y.idx - 1] < '0'
                                  || y.lbl.BusName[y.idx - 1] > '9'))
-                                 select new { lbl = y.lbl, idx = y.idx }; 
-            var fetchStrings = from @as in filterAllLines
-                               select @as.lbl.BusName;
+                                 select y;
+            var fetchStrings = from y in filterAllLines
+                               select y.lbl.BusName;
             var namelst = fetchStrings.ToObservableCollection();
             lbx.ItemsSource = namelst;
         }
@@ -528,7 +528,7 @@ namespace HangzhouBus
                 // a tab is skipped, and a repeated key makes Add throw.
                 foreach (var item in res.Split(new string[]{Environment.NewLine},StringSplitOptions.None))
                 {
-                    var pair = item.Split('\x09');
+                    var pair = item.Split('\t');
                     if (pair.Length < 2)
                     {
                         continue;
@@ -623,8 +623,5 @@ namespace HangzhouBus
         
 
 
-    }
-    class ObservableCollection
-    {
     }
 }
