@@ -151,9 +151,6 @@ namespace HangzhouBus
             {
                 // Must run before the reads below, which open files in the same store.
                 LocalFiles.InitNew(isfile);
-                // The stopwatch is started but never read.
-                Stopwatch sw = new Stopwatch();
-                sw.Start();
                 // Fills the shared Global lists that the pages query, so they must be complete
                 // before any page's Loaded handler runs.
                 Global.allConfigs = LocalFiles.DeserializeSpecificFile<SerializableDictionary<string, string>>(isfile, "Configs", "data", true);

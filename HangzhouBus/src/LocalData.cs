@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Resources;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO.IsolatedStorage;
 using CommonLib;
 using HangzhouBus.Common;
@@ -172,8 +171,6 @@ namespace HangzhouBus
         /// </summary>
         public static List<StationRoute> GetStationTransfer(string start, string end)
         {
-            Stopwatch timer = new Stopwatch();
-            timer.Start();
             List<StationRoute> srlst = new List<StationRoute>();
             if (start == end) return srlst;//起点和终点相同
             bool findLine = false;
