@@ -48,9 +48,9 @@ namespace HangzhouBus.LocalInfo
             }
 
             //表的各项赋值成员函数
-            public LineHistory(string _stationName)
+            public LineHistory(string _busName)
             {
-                busName = _stationName;
+                busName = _busName;
             }
 
             public LineHistory()
