@@ -3,23 +3,23 @@ using System;
 namespace HangzhouBus.Common
 {
     /// <summary>
-    /// The message is kept in the public field s, so the base Exception.Message holds the default
-    /// text rather than the message passed in.
+    /// The message is kept in the public field exitMessage, so the base Exception.Message holds
+    /// the default text rather than the message passed in.
     /// </summary>
     public class ForceExitException : Exception
     {
-        public string s = "强制退出";
+        public string exitMessage = "强制退出";
 
         public ForceExitException()
         {
 
         }
         /// <summary>
-        /// The message is not passed to the base constructor; only s holds it.
+        /// The message is not passed to the base constructor; only exitMessage holds it.
         /// </summary>
         public ForceExitException(string message)
         {
-            s = message;
+            exitMessage = message;
         }
 
     }
