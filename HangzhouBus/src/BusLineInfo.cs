@@ -183,7 +183,7 @@ namespace HangzhouBus
             StringBuilder stb = new StringBuilder();
             if (string.IsNullOrEmpty(station1) && string.IsNullOrEmpty(station2))
             {
-                return string.Format("can`t find the bus");
+                return "can`t find the bus";
             }
             stb.AppendFormat("BusName:{0}", this.busName);
             stb.AppendFormat("\nStation1:{0}", this.station1);

@@ -147,7 +147,7 @@ namespace HangzhouBus.LocalInfo
         {
             StringBuilder sb = new StringBuilder();
             if (string.IsNullOrEmpty(station1) && string.IsNullOrEmpty(station2))
-                return string.Format("can`t find the bus");
+                return "can`t find the bus";
 
             sb.AppendFormat("BusName:{0}", busName);
             sb.AppendFormat("\nStation1:{0}", station1);
